@@ -523,7 +523,7 @@ namespace LorriRa.PasteAsVSCode
             AssignSelectedIndexIfNotEqual(comboBoxMaxHeight, properties.MaxHeight);
             AssignCheckedIfNotEqual(checkBoxTitleBlock, properties.TitleBlock);
             AssignTextIfNotEqual(textBoxTitleBlockClassName, properties.TitleBlockClassName);
-            AssignTextIfNotEqual(textBoxTitleBlockText, properties.TitleBlockText);
+            AssignTextIfNotEqual(textBoxTitleBlockText, HttpUtility.HtmlDecode(properties.TitleBlockText));
             AssignCheckedIfNotEqual(checkBoxUnindent, properties.Unindent);
             AssignCheckedIfNotEqual(checkBoxUseClassNames, properties.UseClassNames);
             AssignCheckedIfNotEqual(checkBoxWrapLines, properties.WrapLines);

@@ -330,7 +330,7 @@ namespace LorriRa.PasteAsVSCode
           {
             sb.Append("~");
           }
-          else if (Regex.IsMatch(keyword, @"\\u-?\d+ \?"))
+          else if (Regex.IsMatch(keyword, @"\\u-?\d+ ?\?"))
           {
             hex = Convert.ToInt32(m.Groups["dec"].Value);
 
@@ -405,7 +405,7 @@ namespace LorriRa.PasteAsVSCode
           // move indentation out of spans
           // from: <span ...>&nbsp;&nbsp;Code<span>
           // to: &nbsp;&nbsp;<span ...>Code</span>
-          rex = new Regex("^(<span .+>)(\u00A0+)", RegexOptions.Multiline);
+          rex = new Regex("^(<span [^>]+>)(\u00A0+)", RegexOptions.Multiline);
           rtf = rex.Replace(rtf, "$2$1");
 
           /* if not all lines contain indents then don't attempt to unindent */
