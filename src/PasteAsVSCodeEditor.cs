@@ -457,6 +457,10 @@ namespace LorriRa.PasteAsVSCode
 
             labelVersion.ForeColor = Color.Gray;
             labelVersion.Text = "v" + ProductVersion;
+
+            // The boxes that depend on a check box start as its unchecked state implies.
+            textBoxLineNumbersStart.Enabled = checkBoxLineNumbers.Checked;
+            textBoxTitleBlockText.Enabled = checkBoxTitleBlock.Checked;
         }
 
         private void PasteAsVSCodeEditor_Load(object sender, EventArgs e)
