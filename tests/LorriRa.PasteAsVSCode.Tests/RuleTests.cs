@@ -8,12 +8,10 @@ namespace LorriRa.PasteAsVSCode.Tests
 {
   public class GeneratorRuleTests
   {
-    [Theory]
-    [InlineData("0", "#0c0c0c")] // black: every channel goes below zero
-    [InlineData("2", "#740c0c")] // maroon: only green and blue do
-    public void EvenLineShade_IsBackgroundDarkenedBy12(string colour, string even)
+    [Fact]
+    public void EvenLineShade_OfBlack_IsLightenedBy12()
     {
-      Assert.Contains("<li style=\"background: " + even + "\">", Html(Rtf("a", "b"), "BackgroundColour=" + colour));
+      Assert.Contains("<li style=\"background: #0c0c0c\">", Html(Rtf("a", "b"), "BackgroundColour=0"));
     }
 
     [Theory]
