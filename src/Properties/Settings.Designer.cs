@@ -70,15 +70,12 @@ namespace LorriRa.PasteAsVSCode.Properties {
             }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215,16777215")]
         public string CustomBackgroundColours {
             get {
                 return ((string)(this["CustomBackgroundColours"]));
-            }
-            set {
-                this["CustomBackgroundColours"] = value;
             }
         }
         

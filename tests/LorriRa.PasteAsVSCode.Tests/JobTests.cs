@@ -1,3 +1,5 @@
+using System.Configuration;
+using System.Linq;
 using System.Windows.Forms;
 using WindowsLive.Writer.Api;
 using Xunit;
@@ -121,6 +123,12 @@ namespace LorriRa.PasteAsVSCode.Tests
           string html = Html(Code);
           Assert.DoesNotContain("<ol start=", html);
           Assert.Contains(">Saved</div>", html);
+
+          // A restart reads the defaults again; the dialog's custom colours must stay readable.
+          ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(PasteAsVSCode).Assembly
+            .GetType("LorriRa.PasteAsVSCode.Properties.Settings").GetProperty("Default").GetValue(null);
+          settings.Reload();
+          Assert.Equal(string.Join(",", Enumerable.Repeat("16777215", 16)), settings["CustomBackgroundColours"]);
         }
         finally
         {
