@@ -52,8 +52,7 @@ namespace LorriRa.PasteAsVSCode
     {
       try
       {
-        SmartContentEditor editor = new PasteAsVSCodeEditor();
-        return editor;
+        return new PasteAsVSCodeEditor();
       }
       catch (Exception ex)
       {

@@ -150,23 +150,23 @@ namespace LorriRa.PasteAsVSCode
         // The even-line shade is the background darkened by 12 per channel. A channel that would
         // go negative is lightened by 12 instead, giving for example 0x05 -> 0x11. White becomes
         // #f3f3f3.
-        r = r - (int)12;
-        g = g - (int)12;
-        b = b - (int)12;
+        r = r - 12;
+        g = g - 12;
+        b = b - 12;
 
         if (r < 0)
         {
-          r = r + (int)24;
+          r = r + 24;
         }
 
         if (g < 0)
         {
-          g = g + (int)24;
+          g = g + 24;
         }
 
         if (b < 0)
         {
-          b = b + (int)24;
+          b = b + 24;
         }
 
         background_colour_even_str = string.Format("#{0:x2}{1:x2}{2:x2}", r, g, b);
@@ -601,8 +601,7 @@ namespace LorriRa.PasteAsVSCode
         unindent = properties.Unindent;
         use_classnames = properties.UseClassNames;
         wrap_lines = properties.WrapLines;
-        string s = properties.ClipboardRtf;
-        properties.Html = GenerateHtmlFromRtf(s);
+        properties.Html = GenerateHtmlFromRtf(properties.ClipboardRtf);
         // This is cleared even if generation failed and Html is null, so a failed result is not
         // retried until the next change.
         properties.Modified = false;
