@@ -190,8 +190,8 @@ namespace LorriRa.PasteAsVSCode
 
         // palindex 0 is clrdef not used
 
+        int dec;
         int hex;
-        int hat;
 
         rex = new Regex(
           @"(?<![\\])" +
@@ -332,19 +332,19 @@ namespace LorriRa.PasteAsVSCode
           }
           else if (Regex.IsMatch(keyword, @"\\u-?\d+ ?\?"))
           {
-            hex = Convert.ToInt32(m.Groups["dec"].Value);
+            dec = Convert.ToInt32(m.Groups["dec"].Value);
 
-            if (hex < 0)
+            if (dec < 0)
             {
-              hex = 65536 + hex;
+              dec = 65536 + dec;
             }
 
-            sb.Append(EncodeChar(Convert.ToChar(hex)));
+            sb.Append(EncodeChar(Convert.ToChar(dec)));
           }
           else if (Regex.IsMatch(keyword, @"\\'([0-9a-f]{2})"))
           {
-            hat = Convert.ToInt32(m.Groups["hex"].Value, 16);
-            sb.Append(EncodeChar(Convert.ToChar(hat)));
+            hex = Convert.ToInt32(m.Groups["hex"].Value, 16);
+            sb.Append(EncodeChar(Convert.ToChar(hex)));
           }
           else if (Regex.IsMatch(keyword, @"\\cf\d+"))
           {
